@@ -19,30 +19,30 @@ namespace PluginHost
 		[STAThread]
 		static void Main()
 		{
-			Console.InputEncoding = Console.OutputEncoding = new UTF8Encoding( false );
-			string path = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "BouyomiChanPlugin.dll" );
-			foreach( Type type in Assembly.LoadFrom( path ).GetTypes() )
+			Console.InputEncoding = Console.OutputEncoding = new UTF8Encoding(false);
+			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BouyomiChanPlugin.dll");
+			foreach( Type type in Assembly.LoadFrom(path).GetTypes() )
 			{
-				if( typeof( IPlugin ).IsAssignableFrom( type ) ) plugin = (IPlugin)Activator.CreateInstance( type );
+				if( typeof(IPlugin).IsAssignableFrom(type) ) plugin = (IPlugin)Activator.CreateInstance(type);
 			}
 			plugin.Host = new Program();
-			Console.WriteLine( plugin.Name );
-			Console.WriteLine( plugin.Description );
+			Console.WriteLine(plugin.Name);
+			Console.WriteLine(plugin.Description);
 			plugin.Run();
 
 			//入力はフォームのスレッドで処理します。
 			SynchronizationContext context = new WindowsFormsSynchronizationContext();
-			Thread reader = new Thread( () => {
+			Thread reader = new Thread(() => {
 				string line;
-				while( ( line = Console.ReadLine() ) != null )
+				while( (line = Console.ReadLine()) != null )
 				{
-					context.Send( state => onLine( (string)state ), line );
+					context.Send(state => onLine((string)state), line);
 				}
-				context.Send( state => {
+				context.Send(state => {
 					plugin.OnLiveStop();
 					Application.ExitThread();
-				}, null );
-			} );
+				}, null);
+			});
 			reader.IsBackground = true;
 			reader.Start();
 			Application.Run();
@@ -50,26 +50,26 @@ namespace PluginHost
 
 		private static void onLine(string line)
 		{
-			if( line.StartsWith( "start " ) )
+			if( line.StartsWith("start ") )
 			{
-				plugin.OnLiveStart( line.Substring( 6 ).Trim(), DateTime.Now, commentCount );
-				Console.WriteLine( plugin.Name );
+				plugin.OnLiveStart(line.Substring(6).Trim(), DateTime.Now, commentCount);
+				Console.WriteLine(plugin.Name);
 			}
 			else if( line.Trim() == "stop" )
 			{
 				plugin.OnLiveStop();
-				Console.WriteLine( plugin.Name );
+				Console.WriteLine(plugin.Name);
 			}
 			else
 			{
 				try
 				{
-					plugin.OnComment( new NicoApi.Chat( line ) );
+					plugin.OnComment(new NicoApi.Chat(line));
 					commentCount++;
 				}
 				catch( NicoApi.NicoParseException e )
 				{
-					Console.WriteLine( e.Message );
+					Console.WriteLine(e.Message);
 				}
 			}
 		}
