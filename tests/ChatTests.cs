@@ -75,6 +75,7 @@ namespace Tests
             Assert.Contains( "&lt;b&gt; &amp; c</chat>", xml );
             Chat caster = new Chat( "<chat premium=\"2\">x</chat>" );
             Assert.True( new Chat( caster.ToString() ).IsCaster );
+            Assert.True( new Chat( new Chat( caster.ToString() ).ToString() ).IsCaster );
 
             foreach( Chat back in new[] { new Chat( xml ), new Chat( chat ) } )
             {

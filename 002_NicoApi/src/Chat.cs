@@ -271,13 +271,12 @@ namespace NicoApi
             {
                 AddAttributeString( sb, "anonymity", 1 );
             }
-            // Only exact Premium and Caster emit "premium"; Normal and unnamed values such as 3
-            // omit it. Caster is written as 3, which reads back as 3 and still satisfies IsCaster.
+            // Every caster value, such as the 3 read back from what is written here, is written as 3.
             if( casterType == CasterType.Premium )
             {
                 AddAttributeString( sb, "premium", 1 );
             }
-            else if( casterType == CasterType.Caster )
+            else if( IsCaster )
             {
                 AddAttributeString( sb, "premium", 3 );
             }
