@@ -76,6 +76,8 @@ namespace Tests
             Chat caster = new Chat( "<chat premium=\"2\">x</chat>" );
             Assert.True( new Chat( caster.ToString() ).IsCaster );
             Assert.True( new Chat( new Chat( caster.ToString() ).ToString() ).IsCaster );
+            Chat quoted = new Chat( "<chat mail=\"a&quot;b &amp; c\">x</chat>" );
+            Assert.Equal( "a\"b & c", new Chat( quoted.ToString() ).Mail );
 
             foreach( Chat back in new[] { new Chat( xml ), new Chat( chat ) } )
             {

@@ -281,7 +281,6 @@ namespace NicoApi
                 AddAttributeString( sb, "premium", 3 );
             }
             sb.Append( '>' );
-            // Only the body is sanitized here; attribute values are appended as they stand.
             sb.Append( Sanitizing( message ) );
             sb.Append( "</chat>" );
 
@@ -292,8 +291,7 @@ namespace NicoApi
             sb.Append( ' ' );
             sb.Append( name );
             sb.Append( "=\"" );
-            // The value is appended through its ToString, without quoting or escaping.
-            sb.Append( value );
+            sb.Append( Sanitizing( Convert.ToString( value ) ).Replace( "\"", "&quot;" ) );
             sb.Append( '\"' );
         }
 
