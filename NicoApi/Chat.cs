@@ -39,7 +39,7 @@ namespace NicoApi
         /// the "type" column. Example: anonymous Caster gives 2+4=6, and 6&amp;4 and 6&amp;3 give
         /// back true and 2.
         /// </summary>
-        public int CasterTypeNum { get { return ( int ) casterType + ( anonymity ? 4 : 0 ); } }
+        public int CasterTypeNum { get { return ( int ) casterType + ( anonymity ? ( int ) CasterType.Anonymity : 0 ); } }
 
         public int Premium
         {
@@ -235,11 +235,11 @@ namespace NicoApi
                 thread = row[ "thread" ].ToString();
                 // The column holds DateTime ticks, not a server date string.
                 date = new DateTime( ( long ) row[ "date" ] );
-                int pt = ( int ) ( long ) row[ "type" ];
+                int type = ( int ) ( long ) row[ "type" ];
                 // Bit 4 is anonymity and the low two bits are the caster type, the inverse of
                 // CasterTypeNum.
-                anonymity = ( pt & 4 ) != 0;
-                casterType = ( CasterType ) ( pt & 3 );
+                anonymity = ( type & ( int ) CasterType.Anonymity ) != 0;
+                casterType = ( CasterType ) ( type & 3 );
             }
             catch( System.FormatException fe )
             {
